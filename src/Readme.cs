@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+using UnityEngine.Assertions;
+
+/// <summary>
+/// Asset holding a title, icon and sections for a project readme.
+/// </summary>
+public class Readme : ScriptableObject
+{
+    public Texture2D icon;
+    public string title;
+    public Section[] sections;
+    public bool loadedLayout;
+
+    [Serializable]
+    public class Section
+    {
+        public string heading, text, linkText, url;
+    }
+}
