@@ -131,7 +131,7 @@ public class Session
                     Vector3.Distance(c.transform.position, g.Player.transform.position))).DefaultIfEmpty("none")));
             Vector3 f = g.View.transform.forward;
             Line("player {0} | view {1} yaw {2:F1} pitch {3:F1} | walker {4}", g.Player.transform.position, g.View.transform.localPosition,
-                Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg, -Mathf.Asin(f.y) * Mathf.Rad2Deg, g.Walker.transform.position);
+                Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg, Mathf.Atan2(-f.y, new Vector2(f.x, f.z).magnitude) * Mathf.Rad2Deg, g.Walker.transform.position);
             Line("aim {0}", Physics.Raycast(new Ray(g.View.transform.position, f), out RaycastHit hit)
                 ? string.Format(CultureInfo.InvariantCulture, "{0} {1:F2}", hit.collider.name, hit.distance) : "nothing");
         }
