@@ -84,7 +84,7 @@ namespace UnityEngine
         {
             for (Type t = source.GetType(); t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                    if (f.IsPublic || f.IsDefined(typeof(SerializeField)))
                         f.SetValue(target, Remap(f.GetValue(source), map));
         }
 
