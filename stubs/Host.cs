@@ -80,10 +80,14 @@ namespace UnityEngine
         static IEnumerable<GameObject> Tree(GameObject g) =>
             new[] { g }.Concat(g.transform.children.ToList().SelectMany(t => Tree(t.gameObject)));
 
-        internal static void Activate(GameObject root)
+        internal static void Activate(GameObject root) => ForActive(root, Wake);
+
+        internal static void Deactivate(GameObject root) => ForActive(root, Disable);
+
+        static void ForActive(GameObject root, Action<Component> action)
         {
             foreach (GameObject g in Tree(root).ToList())
-                if (g.activeInHierarchy) g.components.ToList().ForEach(Wake);
+                if (g.activeInHierarchy) g.components.ToList().ForEach(action);
         }
 
         internal static void Wake(Component c)
@@ -95,12 +99,6 @@ namespace UnityEngine
                 Call(c, "Awake");
             }
             if (c is Behaviour b && b.enabled && !c.destroyed) Call(c, "OnEnable");
-        }
-
-        internal static void Deactivate(GameObject root)
-        {
-            foreach (GameObject g in Tree(root).ToList())
-                if (g.activeInHierarchy) g.components.ToList().ForEach(Disable);
         }
 
         static void Disable(Component c)
