@@ -10,8 +10,7 @@ public class CameraToCursor : MonoBehaviour
     [SerializeField] private bool lockCursorOnStart = true;
 
     /// <summary>
-    /// This tracks only changes made by this component. A lockState set elsewhere is not reflected
-    /// here.
+    /// Follows Cursor.lockState at the top of every Update, so a lock set elsewhere counts too.
     /// </summary>
     private bool isCursorLocked = false;
 
@@ -25,6 +24,8 @@ public class CameraToCursor : MonoBehaviour
 
     void Update()
     {
+        isCursorLocked = Cursor.lockState == CursorLockMode.Locked;
+
         // Searches the scene and reads the private "currentActiveMusicBox" field every frame. Any
         // non-null value counts as active.
         ControllerInput controllerInput = FindFirstObjectByType<ControllerInput>();

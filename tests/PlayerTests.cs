@@ -128,5 +128,6 @@ public class CursorTests : GameTest
         Do("look 1800 0", "musicbox");
         Assert.Contains("cursor None", Do("use", "wait 0.1"));
         Assert.Contains("cursor Locked", Do("musicbox", "status"));
+        Assert.Contains("cursor None", Do("wait 0.1", "esc", "status"));
     }
 }
