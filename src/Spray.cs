@@ -3,7 +3,7 @@ using UnityEngine.InputSystem;
 
 /// <summary>
 /// While the spray is held down it plays the spray sound and kills the insect at the screen centre
-/// within sprayRange.
+/// within sprayRange. It stops, as on a release, once its PickupItem is no longer in the hand.
 /// </summary>
 public class Spray : MonoBehaviour
 {
@@ -12,9 +12,12 @@ public class Spray : MonoBehaviour
     [SerializeField] private LayerMask insectLayer;
 
     private bool isSpraying;
+    private PickupItem pickupItem;
 
     private void Start()
     {
+        pickupItem = GetComponent<PickupItem>();
+
         if (insectLayer == 0)
         {
             insectLayer = LayerMask.GetMask("Insect");
@@ -29,17 +32,25 @@ public class Spray : MonoBehaviour
         }
         else if (context.canceled)
         {
-            isSpraying = false;
+            StopSpraying();
+        }
+    }
 
-            if (SoundManager.Instance != null)
-            {
-                SoundManager.Instance.StopSpraySound();
-            }
+    private void StopSpraying()
+    {
+        isSpraying = false;
+
+        if (SoundManager.Instance != null)
+        {
+            SoundManager.Instance.StopSpraySound();
         }
     }
 
     private void Update()
     {
+        if (isSpraying && pickupItem != null && !pickupItem.isEquipped)
+            StopSpraying();
+
         if (!isSpraying)
             return;
 

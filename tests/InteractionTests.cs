@@ -142,6 +142,13 @@ public class InsectKillingTests : GameTest
         Assert.True(SoundManager.Instance.IsSpraySoundPlaying());
         Do("spray off");
         Assert.False(SoundManager.Instance.IsSpraySoundPlaying());
+
+        Do("spray on", "pickup", "status");
+        Assert.False(SoundManager.Instance.IsSpraySoundPlaying());
+        screen = Do("wait 3.1");
+        Assert.Contains("held none", screen);
+        Assert.Contains("insects 1", screen);
+        Assert.DoesNotContain("Spray", screen);
     }
 
     [Fact]
