@@ -124,14 +124,17 @@ public class Session
                 && lgg.lift.overrideState ? "outage" : "normal", Shown(g.HoldUI), g.HoldText.text);
             Line("prompt {0} \"{1}\" | cursor {2} | held {3}", Shown(g.InteractUI), g.PromptText.text, Cursor.lockState,
                 g.Hands.currentItem ? g.Hands.currentItem.name : "none");
-            Line("tv {0} | insects {1} | fade {2:F2} | game over panel {3}", g.Channels.FirstOrDefault(c => c.activeSelf)?.name ?? "dark",
-                g.Insects.GetActiveInsectCount(), g.Fade.alpha, Shown(g.GameOverPanel));
+            Vector3 away = (g.Panel.transform.position - g.View.transform.position).normalized;
+            Line("tv {0} | insects {1} | fade {2:F2} | game over panel {3} | info panel {4:F1} deg off the camera",
+                g.Channels.FirstOrDefault(c => c.activeSelf)?.name ?? "dark", g.Insects.GetActiveInsectCount(), g.Fade.alpha, Shown(g.GameOverPanel),
+                Math.Acos(Mathf.Clamp(Vector3.Dot(g.Panel.transform.forward, away), -1f, 1f)) * Mathf.Rad2Deg);
             Line("chasers: {0}", string.Join(", ", UnityEngine.Object.FindObjectsByType<HealthAI>(FindObjectsSortMode.None)
                 .Select(c => c.name + " at " + c.transform.position + string.Format(CultureInfo.InvariantCulture, " {0:F2} away",
                     Vector3.Distance(c.transform.position, g.Player.transform.position))).DefaultIfEmpty("none")));
-            Vector3 f = g.View.transform.forward;
-            Line("player {0} | view {1} yaw {2:F1} pitch {3:F1} | walker {4}", g.Player.transform.position, g.View.transform.localPosition,
-                Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg, Mathf.Atan2(-f.y, new Vector2(f.x, f.z).magnitude) * Mathf.Rad2Deg, g.Walker.transform.position);
+            Vector3 f = g.View.transform.forward, body = g.Player.transform.forward;
+            Line("player {0} body yaw {5:F1} | view {1} yaw {2:F1} pitch {3:F1} | walker {4}", g.Player.transform.position, g.View.transform.localPosition,
+                Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg, Mathf.Atan2(-f.y, new Vector2(f.x, f.z).magnitude) * Mathf.Rad2Deg, g.Walker.transform.position,
+                Mathf.Atan2(body.x, body.z) * Mathf.Rad2Deg);
             Line("aim {0}", Physics.Raycast(new Ray(g.View.transform.position, f), out RaycastHit hit)
                 ? string.Format(CultureInfo.InvariantCulture, "{0} {1:F2}", hit.collider.name, hit.distance) : "nothing");
         }
