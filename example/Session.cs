@@ -131,10 +131,11 @@ public class Session
             Line("chasers: {0}", string.Join(", ", UnityEngine.Object.FindObjectsByType<HealthAI>(FindObjectsSortMode.None)
                 .Select(c => c.name + " at " + c.transform.position + string.Format(CultureInfo.InvariantCulture, " {0:F2} away",
                     Vector3.Distance(c.transform.position, g.Player.transform.position))).DefaultIfEmpty("none")));
-            Vector3 f = g.View.transform.forward, body = g.Player.transform.forward;
-            Line("player {0} body yaw {5:F1} | view {1} yaw {2:F1} pitch {3:F1} | walker {4}", g.Player.transform.position, g.View.transform.localPosition,
-                Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg, Mathf.Atan2(-f.y, new Vector2(f.x, f.z).magnitude) * Mathf.Rad2Deg, g.Walker.transform.position,
-                Mathf.Atan2(body.x, body.z) * Mathf.Rad2Deg);
+            Vector3 f = g.View.transform.forward;
+            float Yaw(Vector3 forward) => Mathf.Atan2(forward.x, forward.z) * Mathf.Rad2Deg;
+            Line("player {0} body yaw {1:F1} | view {2} yaw {3:F1} pitch {4:F1} | walker {5}", g.Player.transform.position,
+                Yaw(g.Player.transform.forward), g.View.transform.localPosition, Yaw(f), Mathf.Atan2(-f.y, new Vector2(f.x, f.z).magnitude) * Mathf.Rad2Deg,
+                g.Walker.transform.position);
             Line("aim {0}", Physics.Raycast(new Ray(g.View.transform.position, f), out RaycastHit hit)
                 ? string.Format(CultureInfo.InvariantCulture, "{0} {1:F2}", hit.collider.name, hit.distance) : "nothing");
         }
