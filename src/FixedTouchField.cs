@@ -13,11 +13,13 @@ public class FixedTouchField : MonoBehaviour,
 	[HideInInspector] public Vector2 TouchDist;
 	[HideInInspector] public bool Pressed;
 	Vector2 lastPos;
+	bool dragged;
 
 	void Update()
 	{
-		if (!Pressed)
+		if (!Pressed || !dragged)
 			TouchDist = new Vector2(0, 0);
+		dragged = false;
 	}
 
 	public void OnPointerDown(PointerEventData eventData)
@@ -29,10 +31,11 @@ public class FixedTouchField : MonoBehaviour,
 
 	public void OnDrag(PointerEventData eventData)
 	{
-		// Delta from the last event, not from where the press began; it is not cleared between
-		// drag events while held.
+		// Delta from the last event, not from where the press began; it lasts one frame, so a finger
+		// held still reports zero.
 		TouchDist = eventData.position - lastPos;
 		lastPos = eventData.position;
+		dragged = true;
 	}
 
 	public void OnPointerUp(PointerEventData eventData)

@@ -85,14 +85,14 @@ public class RotateBox : MonoBehaviour
         float currentAngle = Mathf.Atan2(fromGagangToCurrent.y, fromGagangToCurrent.x) * Mathf.Rad2Deg;
 
         // Açı farkı
-        float angleDifference = Mathf.DeltaAngle(lastAngle, currentAngle);
+        float angleDifference = Mathf.DeltaAngle(currentAngle, lastAngle);
 
         // Sadece saat yönünde (pozitif değerler)
         if (clockwiseOnly && angleDifference < 0)
         {
-            // Only a rise in the Atan2 angle counts. DeltaAngle wraps into -180 to 180, so
-            // crossing the ±180 line is no jump. Reverse motion is dropped and the reference moves
-            // on.
+            // Screen y points up, so only a fall in the Atan2 angle (clockwise) counts. DeltaAngle
+            // wraps into -180 to 180, so crossing the ±180 line is no jump. Reverse motion is
+            // dropped and the reference moves on.
             lastMousePosition = currentMousePosition;
             return; // Saatin tersine dönüşü görmezden gel
         }

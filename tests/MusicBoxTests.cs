@@ -6,10 +6,10 @@ public class MusicBoxTests : GameTest
     float Level => Scene.MusicBox.GetCurrentLevel();
     AudioSource RotateSound => Scene.MusicBox.GetComponent<AudioSource>();
 
-    /// <summary>One turn around the handle's screen point, in the direction given.</summary>
+    /// <summary>One turn around the handle's screen point (y up): clockwise counts.</summary>
     void Circle(bool counted)
     {
-        foreach (var (x, y) in counted ? new[] { (0, 100), (-100, 0), (0, -100), (100, 0) } : new[] { (0, -100), (-100, 0), (0, 100), (100, 0) })
+        foreach (var (x, y) in counted ? new[] { (0, -100), (-100, 0), (0, 100), (100, 0) } : new[] { (0, 100), (-100, 0), (0, -100), (100, 0) })
             Do($"mouse {960 + x} {540 + y}");
     }
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class WalkAndRunTests : GameTest
@@ -81,6 +82,11 @@ public class LookTests : GameTest
         Assert.Equal(20f, Yaw, 1);
         Vector3 body = Scene.Player.transform.forward;
         Assert.Equal(20f, Mathf.Atan2(body.x, body.z) * Mathf.Rad2Deg, 1);
+        // A finger held still after a drag turns the view no further.
+        Scene.TouchField.OnPointerDown(new PointerEventData { position = Vector2.zero });
+        Scene.TouchField.OnDrag(new PointerEventData { position = new Vector2(100, 0) });
+        Do("wait 0.1");
+        Assert.Equal(30f, Yaw, 1);
         Do("look 0 100");
         Assert.Equal(-10f, Pitch, 1);
         Do("look 0 -3000", "wait 0.1");
