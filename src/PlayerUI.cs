@@ -22,8 +22,8 @@ public class PlayerUI : MonoBehaviour
         // For example, 50 of 100 fills half the bar.
         StaminaBar.fillAmount = controllerInput_SC.currentStamina / controllerInput_SC.maxStamina;
 
-        // The bar shows only while stamina is below 100.
-        if (controllerInput_SC.currentStamina >= 100f)
+        // The bar shows only while stamina is below its maximum.
+        if (controllerInput_SC.currentStamina >= controllerInput_SC.maxStamina)
         {
             Bar.SetActive(false);
         }
